@@ -331,6 +331,7 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
         }
         info.isUpToDate = true;
         currentDownloadSize += info.fileSize;
+        OnAssetBundleDownloadProgress(fileName, Mathf.Clamp01((float)currentDownloadSize / totalDownloadSize), 1);
 
     }
 

@@ -65,7 +65,8 @@ public class HttpDownLoad
                     {
                         ns = request.GetResponse().GetResponseStream();
                         Debug.Log ("Get Response");
-                        ns.ReadTimeout = maxTimeout;
+                        // .NET的响应流不支持读超时，靠协程里的超时计数
+                        if (ns.CanTimeout) ns.ReadTimeout = maxTimeout;
                         int count = ns.Read(buffer, 0, buffer.Length);
                         Debug.Log ("First Read");
                         while (count > 0)
@@ -86,8 +87,8 @@ public class HttpDownLoad
                             {
                                 Debug.Log ("Into Stream");                          
                                 ns = request.GetResponse().GetResponseStream();
-                                ns.ReadTimeout = maxTimeout;
-                                Debug.Log ("Stream Good:"+ns.ReadTimeout);
+                                if (ns.CanTimeout) ns.ReadTimeout = maxTimeout;
+                                Debug.Log ("Stream Good");
 
                                 count = ns.Read(buffer, 0, buffer.Length);
                             }
