@@ -12,6 +12,7 @@ public class FestivalTests : SceneTest {
         Run("tap Festivals/" + festival + " " + festival + "." + call);
     }
 
+    // Each call's last word is the clip it must leave on the AudioSource.
     [Theory]
     [InlineData("Chunfen", "PlayClip1 clip1", "PlayClip2 clip2")]
     [InlineData("Chunjie", "PlayClip1 clip1", "PlayClip2 clip2")]
@@ -22,26 +23,21 @@ public class FestivalTests : SceneTest {
     [InlineData("Yuanxiao", "PlayClip1 clip1", "PlayClip2 clip2")]
     [InlineData("Yushui", "PlayClipA a", "PlayClipB b")]
     [InlineData("Xiaohan", "PlaySound clip")]
+    [InlineData("Lichun", "PlayClip 0 clip1", "PlayClip 1 clip2", "PlayClip 2 clip3", "PlayClip 3 clip4", "PlayClip 4 clip4")]
+    [InlineData("Fengmian", "PlayClip 0 clip1", "PlayClip 1 clip2", "PlayClip 2 clip3", "PlayClip 3 clip4", "PlayClip 4 clip5", "PlayClip 5 clip6", "PlayClip 6 clip7")]
     [InlineData("Xiaocaishen", "PlaySound1 audios0", "PlaySound2 audios1", "PlaySound3 audios2", "PlaySound4 audios3", "PlaySound5 audios4", "PlaySound6 audios5", "PlaySound7 audios6")]
     public void EachMethodPlaysTheClipItNames(string festival, params string[] calls) {
         Start();
         foreach (string call in calls) {
             string[] words = call.Split(' ');
-            Tap(festival, words[0]);
-            Assert.Equal(festival + "." + words[1], Clip(festival));
+            Tap(festival, string.Join(" ", words[..^1]));
+            Assert.Equal(festival + "." + words[^1], Clip(festival));
         }
     }
 
     [Fact]
-    public void OptionalClipsAndUnknownIndicesKeepTheCurrentClip() {
+    public void CommonScriptKeepsTheCurrentClipWhenTheOptionalOneIsUnset() {
         Start();
-        for (int i = 0; i < 4; i++) {
-            Tap("Lichun", "PlayClip " + i);
-            Assert.Equal("Lichun.clip" + (i + 1), Clip("Lichun"));
-        }
-        Tap("Lichun", "PlayClip 4");
-        Assert.Equal("Lichun.clip4", Clip("Lichun"));
-
         CommonScript common = Get<CommonScript>("Festivals/CommonScript");
         common.clip3 = common.fx = null;
         Tap("CommonScript", "PlayClip1");
@@ -51,12 +47,8 @@ public class FestivalTests : SceneTest {
     }
 
     [Fact]
-    public void FengmianPlaysClipsRestartsEffectsAndTogglesItsProps() {
+    public void FengmianRestartsEffectsAndTogglesItsProps() {
         Start();
-        for (int i = 0; i < 7; i++) {
-            Tap("Fengmian", "PlayClip " + i);
-            Assert.Equal("Fengmian.clip" + (i + 1), Clip("Fengmian"));
-        }
         for (int i = 0; i < 3; i++) {
             Tap("Fengmian", "Showfx " + i);
             Assert.True(Active("Festivals/Fengmian/fx" + (i + 1)));
