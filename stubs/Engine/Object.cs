@@ -17,10 +17,12 @@ namespace UnityEngine {
         // Destroys at once (the engine waits for the end of the frame).
         public static void Destroy(Object obj) {
             GameObject gameObject = (GameObject)obj;
+            if (gameObject.activeInHierarchy) {
+                EngineHost.Disable(gameObject);
+            }
             gameObject.transform.parent = null;
             EngineHost.roots.Remove(gameObject);
             foreach (Transform t in gameObject.transform.GetComponentsInChildren<Transform>(true)) {
-                EngineHost.Disable(t.gameObject);
                 t.gameObject.destroyed = true;
                 t.gameObject.components.ForEach(c => c.destroyed = true);
             }
