@@ -161,7 +161,7 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
     protected IEnumerator DownLoadFilesTxt(string url){
         WWW www = new WWW (url);
         yield return www;
-        if(www.isDone){
+        if(www.isDone && www.error == null){
             byte[] contents = www.bytes;
             string[] infos = Encoding.Default.GetString (contents).Split ('\n');
             count = int.Parse( infos [0].Split ('|') [2]) / 1024f / 1024;
@@ -173,6 +173,7 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
         //先下载上下文文件夹里的file.txt,及所有ab文件的包信息
         HttpDownLoad download = new HttpDownLoad ();
         string filesTxetUrl = assetBundleURL + "files.txt";
+        File.Delete (Application.persistentDataPath + "/files.txt");//旧的file.txt不续传，整个重新下载
 
         download.DownLoad(filesTxetUrl, Application.persistentDataPath,QueueAction, maxTimeout * 1000);
         needToResumeDownload = true;
@@ -180,7 +181,9 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
 
     private void QueueAction(HttpDownLoad download){
         //记录要在下一次update改变的东西
-        actionQueue.Add (OnFileListDownloaded,download);
+        lock (actionQueue) {
+            actionQueue.Add (OnFileListDownloaded,download);
+        }
     }
 
     private void OnFileListDownloaded(HttpDownLoad download){
@@ -196,12 +199,14 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
     private void Update()
     {
         //若额外线程的下载list中有下一次更新的东西，则移除，将action事件发出
-        if (actionQueue.Count > 0) {
-            foreach (KeyValuePair<Action<HttpDownLoad>, HttpDownLoad> quqeueInfo in actionQueue) {
-                quqeueInfo.Key.Invoke (quqeueInfo.Value);
+        lock (actionQueue) {
+            if (actionQueue.Count > 0) {
+                foreach (KeyValuePair<Action<HttpDownLoad>, HttpDownLoad> quqeueInfo in actionQueue) {
+                    quqeueInfo.Key.Invoke (quqeueInfo.Value);
 
+                }
+                actionQueue.Clear ();
             }
-            actionQueue.Clear ();
         }
 
         //如果file.txt下载完成，方法被调用
@@ -296,7 +301,9 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
         //开启线程下载ab内容
         HttpDownLoad download = new HttpDownLoad();
         download.DownLoad(info.url, Application.persistentDataPath, OnDownloadFinished, maxTimeout * 1000);
-        downloadList.Add(download);
+        lock (downloadList) {
+            downloadList.Add(download);
+        }
 
         Debug.Log("DownloadToPersistentDataPath：" + fileName);
 
@@ -338,8 +345,10 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
 
     private void OnDownloadFinished(HttpDownLoad download){
         Debug.Log ("Finished");
-        if (downloadList.Contains (download)) {
-            downloadList.Remove (download);
+        lock (downloadList) {
+            if (downloadList.Contains (download)) {
+                downloadList.Remove (download);
+            }
         }
     }
 
@@ -421,8 +430,10 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
         isFileListDownloaded = false;
         StopAllCoroutines();
 
-        for (int i = 0; i < downloadList.Count; ++i) {
-            downloadList[i].Close();
+        lock (downloadList) {
+            for (int i = 0; i < downloadList.Count; ++i) {
+                downloadList[i].Close();
+            }
         }
     }
 

@@ -92,9 +92,9 @@ public class HttpDownLoad
 
                                 count = ns.Read(buffer, 0, buffer.Length);
                             }
-                            catch (WebException e)
+                            catch (Exception e) when (e is WebException || e is IOException)
                             {
-                                //下载超时，
+                                //下载超时或连接中断，
                                 isDone = false;
                                 if (callBack != null)
                                 {
@@ -108,7 +108,7 @@ public class HttpDownLoad
                         ns.Close();
                         ns.Dispose();
                     }
-                    catch (WebException e)
+                    catch (Exception e) when (e is WebException || e is IOException)
                     {
                         isDone = false;
                         if (callBack != null)
@@ -116,7 +116,6 @@ public class HttpDownLoad
                             callBack(this);
                         }
                         Debug.LogError(e.Message);
-                        throw e;
                     }
                 }
                 catch (WebException e)
@@ -127,7 +126,6 @@ public class HttpDownLoad
                         callBack(this);
                     }
                     Debug.LogError(e.Message);
-                    throw e;
                 }
 
             }
@@ -166,6 +164,7 @@ public class HttpDownLoad
             HttpWebResponse response = request.GetResponse() as HttpWebResponse;
             Stream ns = response.GetResponseStream();
             Debug.Log ("GetLength Response");
+            ns.Close();
             return response.ContentLength;
         }
         catch (WebException e)

@@ -67,6 +67,28 @@ public class DownloadTests : SceneTest {
         AssertSameAsServer(samples);
     }
 
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AFileListGetThatFailsAfterItsHeadOffersARetryThatCompletes(bool drop) {
+        ServeFailingGet(drop);
+        Start();
+        Assert.True(RunUntil(() => Get<Text>("Canvas/DownloadButton/Text").text == "重试下载"));
+
+        server.StopAsync().Wait();
+        Serve(samples);
+        Run("tap GameController AssetBundleDownloader.Init");
+        Assert.True(RunUntil(Loaded));
+        AssertSameAsServer(samples);
+    }
+
+    [Fact]
+    public void StartOnMobileDataWithTheServerDownShowsTheHintWithoutAnError() {
+        Start(true);
+        Assert.True(RunUntil(() => Active("Canvas/WifiHintPanel")));
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
     [Fact]
     public void PauseStopsTheDownloadAndResumeContinuesItFromWhereItStopped() {
         int size = 64 * 1024 * 1024;
@@ -99,11 +121,23 @@ public class DownloadTests : SceneTest {
         else {
             PlayerPrefs.SetInt("version", stored.Value);
         }
-        Start();
+        Start(true);
         Assert.Equal(deleted, !File.Exists(dataDir + "/bundle_dalletia.asset"));
         Assert.True(File.Exists(dataDir + "/files.txt"));
         Assert.Equal(deleted ? "false" : "true", PlayerPrefs.GetString("existsAssetKey"));
         Assert.Equal(6, PlayerPrefs.GetInt("version"));
+    }
+
+    [Fact]
+    public void AfterAVersionResetTheServersNewFileListIsDownloadedWhole() {
+        Downloaded();
+        PlayerPrefs.SetInt("version", 5);
+        string root = ServerWithBigBundle(3 * 1024 * 1024);
+        Serve(root);
+        Start();
+        Assert.True(RunUntil(Loaded));
+        Assert.Equal(File.ReadAllBytes(root + "/v5/files.txt"), File.ReadAllBytes(dataDir + "/files.txt"));
+        AssertSameAsServer(root);
     }
 
     [Fact]

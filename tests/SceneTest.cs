@@ -9,7 +9,11 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 using UnityEngine;
 using Xunit;
 
@@ -19,7 +23,7 @@ public abstract class SceneTest : IDisposable {
     protected static readonly string samples = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/bundles"));
     protected readonly string dataDir = Directory.CreateTempSubdirectory("dalletia-data-").FullName;
     protected readonly StringWriter log = new StringWriter();
-    private WebApplication server;
+    protected WebApplication server;
     private string serverRoot;
 
     protected SceneTest() {
@@ -30,6 +34,33 @@ public abstract class SceneTest : IDisposable {
 
     protected void Serve(string folder) {
         server = AssetServer.Start(folder, "http://127.0.0.1:0");
+        Proxy(server.Urls.First());
+    }
+
+    // A server that answers HEAD with the sample files.txt's length and fails each GET: with 500, or
+    // by dropping the connection after the file's first bytes.
+    protected void ServeFailingGet(bool drop) {
+        byte[] bytes = File.ReadAllBytes(samples + "/v5/files.txt");
+        WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
+        builder.Logging.ClearProviders();
+        server = builder.Build();
+        server.Urls.Add("http://127.0.0.1:0");
+        server.Run(async context => {
+            context.Response.ContentLength = bytes.Length;
+            if (HttpMethods.IsHead(context.Request.Method)) {
+                return;
+            }
+            if (!drop) {
+                context.Response.StatusCode = 500;
+                context.Response.ContentLength = 0;
+                return;
+            }
+            await context.Response.Body.WriteAsync(bytes, 0, 10);
+            await context.Response.Body.FlushAsync();
+            await Task.Delay(500);
+            context.Abort();
+        });
+        server.Start();
         Proxy(server.Urls.First());
     }
 
