@@ -75,7 +75,6 @@ public class DownloadTests : SceneTest {
         Start();
         Assert.True(RunUntil(() => Get<Text>("Canvas/DownloadButton/Text").text == "重试下载"));
 
-        server.StopAsync().Wait();
         Serve(samples);
         Run("tap GameController AssetBundleDownloader.Init");
         Assert.True(RunUntil(Loaded));

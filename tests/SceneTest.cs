@@ -23,7 +23,7 @@ public abstract class SceneTest : IDisposable {
     protected static readonly string samples = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/bundles"));
     protected readonly string dataDir = Directory.CreateTempSubdirectory("dalletia-data-").FullName;
     protected readonly StringWriter log = new StringWriter();
-    protected WebApplication server;
+    private WebApplication server;
     private string serverRoot;
 
     protected SceneTest() {
@@ -32,7 +32,9 @@ public abstract class SceneTest : IDisposable {
         ServerDown();
     }
 
+    // Replaces the server that runs, if any.
     protected void Serve(string folder) {
+        server?.StopAsync().Wait();
         server = AssetServer.Start(folder, "http://127.0.0.1:0");
         Proxy(server.Urls.First());
     }
