@@ -49,12 +49,12 @@ public abstract class AssetBundleDownloaderBase : MonoBehaviour {
         //得到文件夹路径，注意debug和release的文件夹路径不一样，因为release时文件被打包到了apk中
         if(useLocalAssetBundle)
         {
-            assetBundleURL = GetLocalAssetBundleURL() + GetPlatformSurfix();
+            assetBundleURL = GetLocalAssetBundleURL() + GetPlatformSuffix();
         }
         else
         {
 
-            assetBundleURL = REMOTE_ASSETBUNDLE_URL + GetPlatformSurfix();}
+            assetBundleURL = REMOTE_ASSETBUNDLE_URL + GetPlatformSuffix();}
 
         resourceManager = ResourceManager.GetInstance();
 
@@ -74,7 +74,7 @@ public abstract class AssetBundleDownloaderBase : MonoBehaviour {
         }
     }
 
-    private string GetPlatformSurfix() {
+    private string GetPlatformSuffix() {
         #if UNITY_IPHONE
         return "iOS/";
         #elif UNITY_ANDROID

@@ -90,7 +90,7 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
                 yield break;
             }
 
-            assetBundleURL = REMOTE_ASSETBUNDLE_URL + GetPlatformSurfix ();
+            assetBundleURL = REMOTE_ASSETBUNDLE_URL + GetPlatformSuffix ();
             yield return StartCoroutine (DownLoadFilesTxt (assetBundleURL + "files.txt"));
             GameController.instance.WifiPanel.text = "继续使用AR资源约需要消耗" + count.ToString ("0.0M流量");
             progressBar.transform.localScale = Vector3.zero;
@@ -122,10 +122,10 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
 
 
         if(useLocalAssetBundle){
-            assetBundleURL = GetLocalAssetBundleURL() + GetPlatformSurfix();
+            assetBundleURL = GetLocalAssetBundleURL() + GetPlatformSuffix();
         }else{
             //得到文件夹路径，注意debug和release的文件夹路径不一样，因为release时文件被打包到了apk中
-            assetBundleURL = REMOTE_ASSETBUNDLE_URL + GetPlatformSurfix();
+            assetBundleURL = REMOTE_ASSETBUNDLE_URL + GetPlatformSuffix();
         }
 
         resourceManager = ResourceManager.GetInstance();
@@ -146,7 +146,7 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
         }
     }
 
-    private string GetPlatformSurfix() {
+    private string GetPlatformSuffix() {
     #if UNITY_IPHONE
         return "iOS/";
     #elif UNITY_ANDROID
@@ -172,10 +172,10 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
     protected void StartDownload() {
         //先下载上下文文件夹里的file.txt,及所有ab文件的包信息
         HttpDownLoad download = new HttpDownLoad ();
-        string filesTxetUrl = assetBundleURL + "files.txt";
+        string filesTxtUrl = assetBundleURL + "files.txt";
         File.Delete (Application.persistentDataPath + "/files.txt");//旧的file.txt不续传，整个重新下载
 
-        download.DownLoad(filesTxetUrl, Application.persistentDataPath,QueueAction, maxTimeout * 1000);
+        download.DownLoad(filesTxtUrl, Application.persistentDataPath,QueueAction, maxTimeout * 1000);
         needToResumeDownload = true;
     }
 
@@ -201,8 +201,8 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
         //若额外线程的下载list中有下一次更新的东西，则移除，将action事件发出
         lock (actionQueue) {
             if (actionQueue.Count > 0) {
-                foreach (KeyValuePair<Action<HttpDownLoad>, HttpDownLoad> quqeueInfo in actionQueue) {
-                    quqeueInfo.Key.Invoke (quqeueInfo.Value);
+                foreach (KeyValuePair<Action<HttpDownLoad>, HttpDownLoad> queueInfo in actionQueue) {
+                    queueInfo.Key.Invoke (queueInfo.Value);
 
                 }
                 actionQueue.Clear ();

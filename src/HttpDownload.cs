@@ -30,8 +30,8 @@ public class HttpDownLoad
             FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write);
             long bytesDownloaded = fs.Length;
 
-            long resposeLength = GetLength(url);//得到远端ab包的大小，如果不存在就不下载；
-            if (resposeLength < 0)
+            long responseLength = GetLength(url);//得到远端ab包的大小，如果不存在就不下载；
+            if (responseLength < 0)
             {
                 //下载出错
                 fs.Close();
@@ -46,8 +46,8 @@ public class HttpDownLoad
 
 
             Debug.Log(fileName+"已下载：" + bytesDownloaded);
-            Debug.Log(fileName+":" + resposeLength);
-            if (bytesDownloaded < resposeLength)
+            Debug.Log(fileName+":" + responseLength);
+            if (bytesDownloaded < responseLength)
             {
                 fs.Seek(bytesDownloaded, SeekOrigin.Begin);
                 Debug.Log ("Request");
@@ -80,7 +80,7 @@ public class HttpDownLoad
 
                             fs.Write(buffer, 0, count);
                             bytesDownloaded += count;
-                            progress = (float)bytesDownloaded / (float)resposeLength;
+                            progress = (float)bytesDownloaded / (float)responseLength;
 
 
                             try

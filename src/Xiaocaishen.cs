@@ -8,46 +8,46 @@ public class Xiaocaishen : MonoBehaviour {
 
     public AudioClip[] audios;
 
-    private AudioSource audiosoucrce;
+    private AudioSource audioSource;
 
     // Use this for initialization
     void Start() {
-        audiosoucrce = GetComponent<AudioSource>();
+        audioSource = GetComponent<AudioSource>();
     }
 
     public void PlaySound1() {
-        audiosoucrce.clip = audios[0];
-        audiosoucrce.Play();
+        audioSource.clip = audios[0];
+        audioSource.Play();
     }
 
     public void PlaySound2() {
-        audiosoucrce.clip = audios[1];
-        audiosoucrce.Play();
+        audioSource.clip = audios[1];
+        audioSource.Play();
     }
 
     public void PlaySound3() {
-        audiosoucrce.clip = audios[2];
-        audiosoucrce.Play();
+        audioSource.clip = audios[2];
+        audioSource.Play();
     }
 
     public void PlaySound4() {
-        audiosoucrce.clip = audios[3];
-        audiosoucrce.Play();
+        audioSource.clip = audios[3];
+        audioSource.Play();
     }
 
     public void PlaySound5() {
-        audiosoucrce.clip = audios[4];
-        audiosoucrce.Play();
+        audioSource.clip = audios[4];
+        audioSource.Play();
     }
 
     public void PlaySound6() {
-        audiosoucrce.clip = audios[5];
-        audiosoucrce.Play();
+        audioSource.clip = audios[5];
+        audioSource.Play();
     }
 
     public void PlaySound7() {
-        audiosoucrce.clip = audios[6];
-        audiosoucrce.Play();
+        audioSource.clip = audios[6];
+        audioSource.Play();
     }
 
     public void SetFastTimeSclale() {
