@@ -40,7 +40,7 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
     protected bool needToResumeDownload;
 
     private const string existsAssetKey = "existsAssetKey";
-    private float count;
+    private float assetBundleSizeMB;
 
     public abstract string REMOTE_ASSETBUNDLE_URL {get;}
 
@@ -92,7 +92,7 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
 
             assetBundleURL = REMOTE_ASSETBUNDLE_URL + GetPlatformSuffix ();
             yield return StartCoroutine (DownLoadFilesTxt (assetBundleURL + "files.txt"));
-            GameController.instance.WifiPanel.text = "继续使用AR资源约需要消耗" + count.ToString ("0.0M流量");
+            GameController.instance.WifiPanel.text = "继续使用AR资源约需要消耗" + assetBundleSizeMB.ToString ("0.0M流量");
             progressBar.transform.localScale = Vector3.zero;
         }
         else
@@ -164,8 +164,8 @@ public abstract class AssetBundleDownloaderBaseThread : MonoBehaviour {
         if(www.isDone && www.error == null){
             byte[] contents = www.bytes;
             string[] infos = Encoding.Default.GetString (contents).Split ('\n');
-            count = int.Parse( infos [0].Split ('|') [2]) / 1024f / 1024;
-            print ("AB包大小为" + count + "mb");
+            assetBundleSizeMB = int.Parse( infos [0].Split ('|') [2]) / 1024f / 1024;
+            print ("AB包大小为" + assetBundleSizeMB + "mb");
         }
     }
 

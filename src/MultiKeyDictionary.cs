@@ -1,6 +1,6 @@
 /*
  * Two-level dictionary whose outer indexer creates an empty inner dictionary on first read, so
- * callers can write map[k1][k2] = value without checking k1.
+ * callers can write map[k1][k2] = innerDictionary without checking k1.
  */
 using System.Collections.Generic;
 
@@ -15,10 +15,10 @@ public class MultiKeyDictionary<T1, T2, T3> : Dictionary<T1, Dictionary<T2, T3>>
             if (!this.ContainsKey(key)) {
                 this.Add(key, new Dictionary<T2, T3>());
             }
-            Dictionary<T2, T3> VSValue;
-            TryGetValue(key, out VSValue);
+            Dictionary<T2, T3> innerDictionary;
+            TryGetValue(key, out innerDictionary);
 
-            return VSValue;
+            return innerDictionary;
         }
     }
     /// <summary>
