@@ -57,7 +57,7 @@ public class HttpDownLoad
                     HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
                     request.Timeout = maxTimeout;
                     Debug.Log ("Request");
-                    request.AddRange((int)bytesDownloaded);
+                    request.AddRange(bytesDownloaded);
                     Debug.Log ("Add Range");
                     Stream ns;
                     byte[] buffer = new byte[1024 * 1024 * 2];
@@ -80,7 +80,7 @@ public class HttpDownLoad
 
                             fs.Write(buffer, 0, count);
                             bytesDownloaded += count;
-                            progress = (float)bytesDownloaded / (float)responseLength;
+                            progress = (float)bytesDownloaded / responseLength;
 
 
                             try
